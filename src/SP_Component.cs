@@ -146,6 +146,13 @@ namespace SapfirComponent
       GH_DocumentObject.Menu_AppendItem(menu, "Заморозить нод", Menu_EnabledClicked, true, m_freez);
     }
 
+    //заморозить или разморозить нод и пересчитать его
+    private void Menu_EnabledClicked(object sender, EventArgs e)
+    {
+      m_freez = !m_freez;
+      ExpireSolution(true);
+    }
+
     public void SetType(int type)
     {
       m_TypeEngine = type;
