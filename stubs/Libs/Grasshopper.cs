@@ -84,16 +84,16 @@ namespace Grasshopper.Kernel
         protected virtual void AfterSolveInstance() { }
         public virtual void ClearData() { }
 
-        /// <summary>One solution of this component: clear, solve once over the inputs' data, finish.</summary>
+        /// <summary>Solves this expired component once over its inputs' data.</summary>
         internal void Solve()
         {
-            ClearData();
             SolveInstance(new GH_DataAccess(this));
             AfterSolveInstance();
         }
 
         public void ExpireSolution(bool recompute)
         {
+            ClearData();
             if (recompute)
                 Solve();
         }
@@ -199,8 +199,11 @@ namespace Grasshopper.Kernel
             Objects.Add(obj);
         }
 
+        /// <summary>Expires every component, then solves each.</summary>
         public void NewSolution()
         {
+            foreach (var obj in Objects)
+                obj.ClearData();
             foreach (var obj in Objects)
                 obj.Solve();
         }
