@@ -18,6 +18,7 @@ public class HostTests
     [Fact]
     public void EveryComponentSolvesWithoutSapfir()
     {
+        SapfirApp.SapfirApplication.Stop();
         var doc = new GH_Document();
         var storey = new StoreyComponent();
         storey.Input[0].Data.Add(3.0);
