@@ -75,6 +75,9 @@ namespace SapfirComponent
                 /* Приняты данные */
                 if (!DA.GetDataList("Mesh", aaMeshes)) { aaMeshes = new List<Rhino.Geometry.Mesh>(); };
                 int K = 0;
+                // The model at input 0 is emptied once per solve, so every accepted mesh stays in
+                // it.
+                POINTER.RemoveAll();
                 // A failed GetDataList leaves an empty list, so the loop does not run.
                 for (int i = 0; i < aaMeshes.Count; i++)
                 {
@@ -89,9 +92,6 @@ namespace SapfirComponent
                     if (fNUM < 1) continue;
                     Rhino.Geometry.Collections.MeshVertexNormalList Normals = SURF.Normals;
                     K++;
-                    // The model at input 0 is emptied before each accepted mesh is written into
-                    // it.
-                    POINTER.RemoveAll();
                     IAutoMesh _mm = POINTER.NewModel(SapfirTypeModel.T3D_MESH);
                     // Three slots per vertex, X Y Z in a row. For example, 4 vertices give 12
                     // entries, and vertex 2 sits in slots 6 to 8.

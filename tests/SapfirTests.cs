@@ -100,21 +100,30 @@ public class SapfirTests
         Assert.Null(Engine(pile).Out);
     }
 
-    [Fact]
-    public void SurfaceHandsItsMeshToTheEngine()
+    static Mesh Mesh(int vertices, params int[][] faces)
     {
         var mesh = new Mesh();
-        mesh.Vertices.Add(0, 0, 0);
-        mesh.Vertices.Add(1000, 0, 0);
-        mesh.Vertices.Add(1000, 1000, 0);
-        mesh.Vertices.Add(0, 1000, 0);
-        mesh.Faces.AddFace(0, 1, 2, 3);
-        var surface = Solve(new MeshComponent(), new object[] { mesh });
+        for (int i = 0; i < vertices; i++)
+            mesh.Vertices.Add(1000 * (i % 2), 1000 * (i / 2), 0);
+        foreach (var f in faces)
+            if (f.Length == 3) mesh.Faces.AddFace(f[0], f[1], f[2]); else mesh.Faces.AddFace(f[0], f[1], f[2], f[3]);
+        return mesh;
+    }
 
-        var engineMesh = (SpMesh)Engine(surface).Out.Models[0].Items.Single();
-        Assert.Equal(new[] { 1, 1, 0.0 }, engineMesh.Points[2]);
-        Assert.Equal(new[] { 0, 1, 2, 3 }, engineMesh.Faces.Single());
-        Assert.All(engineMesh.Normals, n => Assert.Equal(new[] { 0, 0, 1.0 }, n));
+    [Fact]
+    public void SurfaceHandsEveryMeshOfThreeVerticesOrMoreToTheEngine()
+    {
+        var quad = Mesh(4, new[] { 0, 1, 3, 2 });
+        var triangles = Mesh(4, new[] { 0, 1, 2 }, new[] { 1, 3, 2 });
+        var surface = Solve(new MeshComponent(), new object[] { quad, Mesh(2), triangles });
+
+        var meshes = Engine(surface).In.Models[0].Items.Cast<SpMesh>().ToList();
+        Assert.Equal(2, meshes.Count);
+        Assert.Equal(new[] { 1, 1, 0.0 }, meshes[0].Points[3]);
+        Assert.Equal(new[] { new[] { 0, 1, 3, 2 } }, meshes[0].Faces);
+        Assert.Equal(new[] { new[] { 0, 1, 2 }, new[] { 1, 3, 2 } }, meshes[1].Faces);
+        Assert.All(meshes[1].Normals, n => Assert.Equal(new[] { 0, 0, 1.0 }, n));
+        Assert.Equal(1, Engine(surface).Regens);
     }
 
     [Fact]
