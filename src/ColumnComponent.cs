@@ -74,6 +74,26 @@ namespace SapfirComponent
             base.GetInputCurve(DA, 1, out pSection);
             DA.GetData<double>(2, ref angle);
         }
+        /*
+         * Геометрия передается в движок, затем модель генерируется. Замороженный или
+         * заблокированный нод движок не трогает, но отображается.
+         */
+        protected override void AfterSolveInstance()
+        {
+            if (!m_freez && !m_locked)
+            {
+                AutoEngine pEngine = GetEngine();
+                if (!(pEngine is null))
+                {
+                    InsertInputPointsSpNode(pEngine, 0, 0);
+                    SetParamSection(pEngine, pSection, ref angle);   // Сечение, если задано
+                    SetParamFloat(pEngine, "M_ANGLE", angle, 1.0);   // Угол, если задан
+                    pEngine.RegenModel();   // Генерация модели
+                    pEngine = null;
+                }
+            }
+            DrawModel();    // Отображение в ГУИ
+        }
         public override Guid ComponentGuid
         {
             // Saved definitions find this node by its GUID, so the value must stay fixed.

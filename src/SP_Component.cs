@@ -705,6 +705,37 @@ namespace SapfirComponent
     }
 
     /// <summary>
+    /// Passes a float engine parameter, scaled, only when a value was given: neither TM.myNaN nor an
+    /// input's default double.NaN.
+    /// </summary>
+    public void SetParamFloat(SapfirLib.AutoEngine pEngine, string name, double val, double scale)
+    {
+      if (!IsNaN(val) && !double.IsNaN(val))
+      {
+        Object[] param = { name, val * scale, TM.NPA_PT_FLOAT };
+        pEngine.SetMnParam(param, TM.OBP_VALUES);
+      }
+    }
+
+    /// <summary>
+    /// Puts a given section curve into the project's section library and passes the library section
+    /// to the engine as M_SECTION; angle then holds the section's rotation in degrees.
+    /// </summary>
+    public void SetParamSection(SapfirLib.AutoEngine pEngine, Curve pSection, ref double angle)
+    {
+      if (pSection != null)
+      {
+        Point3d pb;
+        var pMultiContour = AddSecToLibPrj(pSection, ref angle, out pb);
+        if (pMultiContour != null)
+        {
+          Object[] param = { "M_SECTION", pMultiContour, TM.NPA_PT_SORTAMENT };
+          pEngine.SetMnParam(param, TM.OBP_VALUES);
+        }
+      }
+    }
+
+    /// <summary>
     /// Returns 1 only when points or a circle were added. Ellipses and other curves add nothing and
     /// return 0.
     /// </summary>

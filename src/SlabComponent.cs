@@ -62,6 +62,25 @@ namespace SapfirComponent
                 thick = SapfirTypeModel.myNaN;
             }
         }
+        /*
+         * Геометрия передается в движок, затем модель генерируется. Замороженный или
+         * заблокированный нод движок не трогает, но отображается.
+         */
+        protected override void AfterSolveInstance()
+        {
+            if (!m_freez && !m_locked)
+            {
+                AutoEngine pEngine = GetEngine();
+                if (!(pEngine is null))
+                {
+                    InsertInputPolylineSpNode(pEngine, 0, 0);
+                    SetParamFloat(pEngine, "M_THICK", thick, GetScaleUnits());   // Толщина, если задана
+                    pEngine.RegenModel();   // Генерация модели
+                    pEngine = null;
+                }
+            }
+            DrawModel();    // Отображение в ГУИ
+        }
         public override Guid ComponentGuid
         {
             // Saved definitions refer to this node by this GUID, so it must stay constant.

@@ -60,6 +60,25 @@ namespace SapfirComponent
             base.GetInputListPolyline(DA, 0, 0);
             DA.GetData(1, ref thick);
         }
+        /*
+         * Геометрия передается в движок, затем модель генерируется. Замороженный или
+         * заблокированный нод движок не трогает, но отображается.
+         */
+        protected override void AfterSolveInstance()
+        {
+            if (!m_freez && !m_locked)
+            {
+                AutoEngine pEngine = GetEngine();
+                if (!(pEngine is null))
+                {
+                    InsertInputPolylineSpNode(pEngine, 0, 0);
+                    SetParamFloat(pEngine, "M_THICK", thick, GetScaleUnits());   // Толщина, если задана
+                    pEngine.RegenModel();   // Генерация модели
+                    pEngine = null;
+                }
+            }
+            DrawModel();    // Отображение в ГУИ
+        }
         public override Guid ComponentGuid
         {
             // Grasshopper matches saved components by this GUID. Changing it stops existing

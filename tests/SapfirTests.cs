@@ -264,4 +264,53 @@ public class SapfirTests
 
         Assert.Equal(vertices, InModel(Engine(line).In).Single().Points.Count);
     }
+
+    [Fact]
+    public void WallHandsItsProfileAndThicknessToTheEngine()
+    {
+        var wall = Solve(new WallComponent(), new object[] { Polyline(0, 0, 3000, 0) }, new object[] { 250.0 });
+
+        var engine = Engine(wall);
+        Assert.Equal(new[] { 3, 0, 0.0 }, InModel(engine.In).Single().Points[1]);
+        Assert.Equal(new object[] { 0.25, 4 }, engine.Params["M_THICK"]);
+        Assert.Equal(1, engine.Regens);
+    }
+
+    [Fact]
+    public void SlabWithoutThicknessLeavesItUnset()
+    {
+        var slab = Solve(new SlabComponent(), new object[] { Polyline(0, 0, 3000, 0, 3000, 3000, 0, 0) });
+
+        var engine = Engine(slab);
+        Assert.Equal(4, InModel(engine.In).Single().Points.Count);
+        Assert.False(engine.Params.ContainsKey("M_THICK"));
+        Assert.Equal(1, engine.Regens);
+    }
+
+    [Fact]
+    public void ColumnPutsItsSectionIntoTheLibraryWithItsRotation()
+    {
+        var section = Polyline(0, 0, -400, 0, -400, 400, 0, 400, 0, 0);   // clockwise: stored inverted
+        var column = Solve(new ColumnComponent(), Corners.Cast<object>().ToArray(), new object[] { section });
+
+        var engine = Engine(column);
+        var library = m_sapfir.ActiveProject.Library.Single();
+        Assert.Equal(new object[] { library, 0x14 }, engine.Params["M_SECTION"]);
+        Assert.Equal(new[] { new[] { 0, 0, 0.0 }, new[] { 0, 0.4, 0 }, new[] { -0.4, 0.4, 0 } }, library.Contour.PolyLines.Single().Points.Take(3));
+        Assert.Equal(90.0, (double)engine["M_ANGLE"], 9);
+        Assert.Equal(2, InModel(engine.In).Single().Points.Count);
+        Assert.Equal(1, engine.Regens);
+    }
+
+    [Fact]
+    public void BeamHandsItsProfileAndAngleToTheEngine()
+    {
+        var beam = Solve(new BeamComponent(), new object[] { Polyline(0, 0, 6000, 0) }, new object[0], new object[] { 15.0 });
+
+        var engine = Engine(beam);
+        Assert.Equal(new[] { 6, 0, 0.0 }, InModel(engine.In).Single().Points[1]);
+        Assert.Equal(new object[] { 15.0, 4 }, engine.Params["M_ANGLE"]);
+        Assert.False(engine.Params.ContainsKey("M_SECTION"));
+        Assert.Equal(1, engine.Regens);
+    }
 }
