@@ -51,8 +51,10 @@ static class Program
         Add(new StoreyComponent(), new object[] { 0.0, 3300.0, 6600.0 });
         Add(new WallComponent(), new object[] { room }, new object[] { 250.0 });
         Add(new SlabComponent(), new object[] { room }, new object[] { 200.0 });
-        Add(new ColumnComponent(), corners, new object[] { Outline(-200, -150, 200, -150, 200, 150, -200, 150) }, new object[] { 45.0 });
-        Add(new BeamComponent(), new object[] { beam }, new object[] { new Circle(150).ToNurbsCurve() });
+        var section = Outline(-200, -150, 200, -150, 200, 150, -200, 150);
+        section.Rotate(Math.PI / 6, Vector3d.ZAxis, Point3d.Origin);
+        Add(new ColumnComponent(), corners, new object[] { section });
+        Add(new BeamComponent(), new object[] { beam }, new object[0], new object[] { 15.0 });
         Add(new LineComponent(), new object[] { room, circle });
         Add(new PointsComponent(), corners);
         Add(new PileComponent(), corners);
