@@ -145,9 +145,8 @@ namespace SapfirComponent
                 AutoEngine pEngine = GetEngine();
                 if (!(pEngine is null))
                 {
-                    // Unlike PointsComponent, no RegenModel call follows the insert in this
-                    // method.
                     InsertInputPointsSpNode(pEngine, 0, 0);
+                    pEngine.RegenModel();   // Генерация модели
                 }
             }
             DrawModel();    // Отображение в ГУИ

@@ -91,13 +91,12 @@ public class SapfirTests
     }
 
     [Fact]
-    public void PilePointsReachTheEngineWithoutRegeneration()
+    public void PilePointsReachTheEngineAndItIsRegenerated()
     {
         var pile = Solve(new PileComponent(), Corners.Cast<object>().ToArray());
 
-        Assert.Equal(new[] { 4, 5, 6.0 }, InModel(Engine(pile).In).Single().Points[1]);
-        Assert.Equal(0, Engine(pile).Regens);
-        Assert.Null(Engine(pile).Out);
+        Assert.Equal(1, Engine(pile).Regens);
+        Assert.Equal(new[] { 4, 5, 6.0 }, InModel(Engine(pile).Out).Single().Points[1]);
     }
 
     static Mesh Mesh(int vertices, params int[][] faces)
