@@ -373,7 +373,7 @@ namespace SapfirComponent
 
     }
     /// <summary>
-    /// Only "mm" and "sm" change the scale; every other unit name gives 1.0. For example, 2500 mm
+    /// Only "mm" and "cm" change the scale; every other unit name gives 1.0. For example, 2500 mm
     /// times 0.001 gives 2.5. The active Rhino document is used, not the one the node belongs to.
     /// </summary>
     public double GetScaleUnits()
@@ -384,7 +384,7 @@ namespace SapfirComponent
       {
         scale = 0.001;
       }
-      else if (strUnit == "sm")
+      else if (strUnit == "cm")
       {
         scale = 0.01;
       }

@@ -79,6 +79,7 @@ public class SapfirTests
 
     [Theory]
     [InlineData(UnitSystem.Millimeters, 0.001)]
+    [InlineData(UnitSystem.Centimeters, 0.01)]
     [InlineData(UnitSystem.Meters, 1.0)]
     public void PointsReachTheEngineScaledByTheDocumentUnits(UnitSystem units, double scale)
     {
