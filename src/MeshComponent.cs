@@ -108,10 +108,11 @@ namespace SapfirComponent
                         pointsVert[iv * 3] = pnt1.X * scaleUn;
                         pointsVert[iv * 3 + 1] = pnt1.Y * scaleUn;
                         pointsVert[iv * 3 + 2] = pnt1.Z * scaleUn;
-                        Rhino.Geometry.Point3d pnt2 = VERTEX[iv];
-                        pointsVect[iv * 3] = pnt2.X * scaleUn;
-                        pointsVect[iv * 3 + 1] = pnt2.Y * scaleUn;
-                        pointsVect[iv * 3 + 2] = pnt2.Z * scaleUn;
+                        // Нормаль вершины без масштаба; у сетки без нормалей она нулевая.
+                        Rhino.Geometry.Vector3d pnt2 = iv < Normals.Count ? new Rhino.Geometry.Vector3d(Normals[iv]) : Rhino.Geometry.Vector3d.Zero;
+                        pointsVect[iv * 3] = pnt2.X;
+                        pointsVect[iv * 3 + 1] = pnt2.Y;
+                        pointsVect[iv * 3 + 2] = pnt2.Z;
                     }
                     for (int iv = 0; iv < fNUM; iv++)
                     {
