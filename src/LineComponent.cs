@@ -8,12 +8,6 @@ using Grasshopper.Kernel.Parameters;
 using System.Runtime.InteropServices;
 using SapfirLib;
 using SapfirTypeModel = SapfirComponent.TM;
-using SapfirWindowsForm = System.Windows.Forms;
-using RhinoDraw = Rhino.Display.RhinoView;
-using System.Runtime.CompilerServices;
-using Microsoft.CSharp.RuntimeBinder;
-using RhinoDialog = Rhino.UI.Dialogs;
-using System.Runtime.InteropServices.ComTypes;
 
 namespace SapfirComponent
 {

@@ -7,12 +7,6 @@ using GH_IO.Serialization;
 using Grasshopper.Kernel.Parameters;
 using SapfirLib;
 using SapfirTypeModel = SapfirComponent.TM;
-using SapfirWindowsForm = System.Windows.Forms;
-using RhinoDraw = Rhino.Display.RhinoView;
-using System.Runtime.CompilerServices;
-using Microsoft.CSharp.RuntimeBinder;
-using RhinoDialog = Rhino.UI.Dialogs;
-using System.Runtime.InteropServices.ComTypes;
 
 
 /*

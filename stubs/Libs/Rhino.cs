@@ -32,20 +32,6 @@ namespace Rhino
     }
 }
 
-namespace Rhino.Display
-{
-    public class RhinoView
-    {
-    }
-}
-
-namespace Rhino.UI
-{
-    public static class Dialogs
-    {
-    }
-}
-
 namespace Rhino.Geometry
 {
     /// <summary>The one member of RhinoCommon's Curve that Rhino3dm lacks.</summary>
