@@ -249,15 +249,15 @@ namespace SapfirComponent
               if (m_pEngine != null)
               {
                 m_IdEngine = m_pEngine.ID;
-                // Parameters are passed as flat triples of name, value, 7.
+                // Parameters are passed as flat triples of name, value, type.
                 Object[] param =
                     {
-                    "ME_ENGINE_ACCESSORY", 1, 7,
-                    "ME_TESTLEVEL",1,7,
-                    "ME_EXT_PLUGIN_IN",1,7,
+                    "ME_ENGINE_ACCESSORY", 1, TM.NPA_PT_BOOLEAN,
+                    "ME_TESTLEVEL",1,TM.NPA_PT_BOOLEAN,
+                    "ME_EXT_PLUGIN_IN",1,TM.NPA_PT_BOOLEAN,
                     };
 
-                m_pEngine.SetMnParam(param, 16);
+                m_pEngine.SetMnParam(param, TM.OBP_VALUES);
                 Sapfir.RedrawGenerator();
               }
               pPrj = null;
@@ -269,8 +269,8 @@ namespace SapfirComponent
             // Stamped every time the engine is resolved, so the model always carries this node's
             // InstanceGuid.
             string sName = this.InstanceGuid.ToString();
-            Object[] param = { "ME_GRASSHOPPER_ID", sName, 1 };
-            m_pEngine.SetMnParam(param, 16);
+            Object[] param = { "ME_GRASSHOPPER_ID", sName, TM.NPA_PT_STRING };
+            m_pEngine.SetMnParam(param, TM.OBP_VALUES);
           }
         }
         else
@@ -354,12 +354,12 @@ namespace SapfirComponent
 
         Object[] param =
             {
-                "ME_FROZEN",  m_freez, 7,
-                "ME_DISABLE_OUT", m_locked, 7,
+                "ME_FROZEN",  m_freez, TM.NPA_PT_BOOLEAN,
+                "ME_DISABLE_OUT", m_locked, TM.NPA_PT_BOOLEAN,
             };
 
         // Same object as pEngine, since GetEngine returns m_pEngine.
-        m_pEngine.SetMnParam(param, 16);
+        m_pEngine.SetMnParam(param, TM.OBP_VALUES);
 
       }
       // All collected inputs are emptied here, because the GetInput* methods only append.
@@ -450,7 +450,7 @@ namespace SapfirComponent
               _points[ind++] = pt.Z * scale;
             }
           }
-          pNode3D.AddArrayPoints(_points, 32); //точки нагрузки
+          pNode3D.AddArrayPoints(_points, TM.T3D_POINTS); //точки нагрузки
         }
         pNode3D = null;
 
@@ -492,7 +492,7 @@ namespace SapfirComponent
               _vects[ind++] = pt.Z * scale;
             }
           }
-          pNode3D.AddArrayPoints(_vects, 33);
+          pNode3D.AddArrayPoints(_vects, TM.T3D_VECTORS);
         }
         pNode3D = null;
 
@@ -654,7 +654,7 @@ namespace SapfirComponent
       var pDoc = Sapfir.GetDocument();
 
       SapfirLib.IAutoFactory pFactory = pDoc.GetFactory();
-      var pTemplate = pFactory.NewModel(83); //таблица сортаментов
+      var pTemplate = pFactory.NewModel(TM.T_MULTICONT); //таблица сортаментов
 
       SapfirLib.AutoMultiContour pMultiContour = null;
       SapfirLib.AutoVectContour pContour = pTemplate.GetContour();
@@ -869,7 +869,7 @@ namespace SapfirComponent
               _points[ind++] = pt.Z * scale;
             }
           }
-          pNode3D.AddArrayPolylines(count_points_list, _points, 4); //полилинии нагрузки
+          pNode3D.AddArrayPolylines(count_points_list, _points, TM.T3D_POLYLINE); //полилинии нагрузки
         }
         pNode3D = null;
       }
