@@ -34,7 +34,6 @@ namespace SapfirComponent
             /* 1-й входной параметр примитив Mesh */
             pManager.AddMeshParameter("Mesh", "M", "Mesh model", GH_ParamAccess.list);
         }
-        List<int> ID_OTHER = new List<int>();
         public override void ClearData()
         {
             // A frozen node keeps its engine input, so its last mesh stays in the model.
@@ -68,7 +67,6 @@ namespace SapfirComponent
                 List<Rhino.Geometry.Mesh> aaMeshes = new List<Rhino.Geometry.Mesh>();
                 /* Приняты данные */
                 if (!DA.GetDataList("Mesh", aaMeshes)) { aaMeshes = new List<Rhino.Geometry.Mesh>(); };
-                int K = 0;
                 // The model at input 0 is emptied once per solve, so every accepted mesh stays in
                 // it.
                 POINTER.RemoveAll();
@@ -85,7 +83,6 @@ namespace SapfirComponent
                     int fNUM = FACE.Count;      // Количество граней
                     if (fNUM < 1) continue;
                     Rhino.Geometry.Collections.MeshVertexNormalList Normals = SURF.Normals;
-                    K++;
                     IAutoMesh _mm = POINTER.NewModel(SapfirTypeModel.T3D_MESH);
                     // Three slots per vertex, X Y Z in a row. For example, 4 vertices give 12
                     // entries, and vertex 2 sits in slots 6 to 8.

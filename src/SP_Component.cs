@@ -514,7 +514,6 @@ namespace SapfirComponent
       for (int j = 0; j < num; j++)
       {
         GH_Curve gcurv = l_curves[j];
-        var type = gcurv.GetType();
         Polyline poly;
         if (gcurv.Value.TryGetPolyline(out poly))
         {
