@@ -62,18 +62,18 @@ namespace SapfirComponent
                 /* Масштабный коэффициент единиц */
                 double scaleUn = GetScaleUnits();
                 /*
-                 * Копии примитивов aaMeshes элементов, уже отрисованных в сцене Grasshopper'а.
+                 * Копии примитивов meshes элементов, уже отрисованных в сцене Grasshopper'а.
                  */
-                List<Rhino.Geometry.Mesh> aaMeshes = new List<Rhino.Geometry.Mesh>();
+                List<Rhino.Geometry.Mesh> meshes = new List<Rhino.Geometry.Mesh>();
                 /* Приняты данные */
-                if (!DA.GetDataList("Mesh", aaMeshes)) { aaMeshes = new List<Rhino.Geometry.Mesh>(); };
+                if (!DA.GetDataList("Mesh", meshes)) { meshes = new List<Rhino.Geometry.Mesh>(); };
                 // The model at input 0 is emptied once per solve, so every accepted mesh stays in
                 // it.
                 POINTER.RemoveAll();
                 // A failed GetDataList leaves an empty list, so the loop does not run.
-                for (int i = 0; i < aaMeshes.Count; i++)
+                for (int i = 0; i < meshes.Count; i++)
                 {
-                    Rhino.Geometry.Mesh SURF = aaMeshes[i];
+                    Rhino.Geometry.Mesh SURF = meshes[i];
                     Rhino.Geometry.Collections.MeshVertexList VERTEX = SURF.Vertices;       // Массив вершин
                     Rhino.Geometry.Collections.MeshFaceList FACE = SURF.Faces;              // Массив граней
                     int vNUM = VERTEX.Count;    // Количество вершин
@@ -83,7 +83,7 @@ namespace SapfirComponent
                     int fNUM = FACE.Count;      // Количество граней
                     if (fNUM < 1) continue;
                     Rhino.Geometry.Collections.MeshVertexNormalList Normals = SURF.Normals;
-                    IAutoMesh _mm = POINTER.NewModel(SapfirTypeModel.T3D_MESH);
+                    IAutoMesh pMesh = POINTER.NewModel(SapfirTypeModel.T3D_MESH);
                     // Three slots per vertex, X Y Z in a row. For example, 4 vertices give 12
                     // entries, and vertex 2 sits in slots 6 to 8.
                     object[] pointsVert = new object[vNUM * 3];
@@ -100,34 +100,34 @@ namespace SapfirComponent
                         pointsVert[iv * 3 + 1] = pnt1.Y * scaleUn;
                         pointsVert[iv * 3 + 2] = pnt1.Z * scaleUn;
                         // Нормаль вершины без масштаба; у сетки без нормалей она нулевая.
-                        Rhino.Geometry.Vector3d pnt2 = iv < Normals.Count ? new Rhino.Geometry.Vector3d(Normals[iv]) : Rhino.Geometry.Vector3d.Zero;
-                        pointsVect[iv * 3] = pnt2.X;
-                        pointsVect[iv * 3 + 1] = pnt2.Y;
-                        pointsVect[iv * 3 + 2] = pnt2.Z;
+                        Rhino.Geometry.Vector3d normal = iv < Normals.Count ? new Rhino.Geometry.Vector3d(Normals[iv]) : Rhino.Geometry.Vector3d.Zero;
+                        pointsVect[iv * 3] = normal.X;
+                        pointsVect[iv * 3 + 1] = normal.Y;
+                        pointsVect[iv * 3 + 2] = normal.Z;
                     }
                     for (int iv = 0; iv < fNUM; iv++)
                     {
-                        Rhino.Geometry.MeshFace pnt = FACE.GetFace(iv);
+                        Rhino.Geometry.MeshFace face = FACE.GetFace(iv);
                         int nv = 0;
-                        if (pnt.IsTriangle)
+                        if (face.IsTriangle)
                             nv = 3;
-                        else if (pnt.IsQuad)
+                        else if (face.IsQuad)
                             nv = 4;
                         // The header is the vertex count OR'ed with MESH_NORMAL. A triangle gives
                         // 3 | 0x4000 = 0x4003 and a quad gives 0x4004.
                         pointsFace[iv * 5] = nv | SapfirTypeModel.MESH_NORMAL;
-                        pointsFace[iv * 5 + 1] = pnt.A;
-                        pointsFace[iv * 5 + 2] = pnt.B;
-                        pointsFace[iv * 5 + 3] = pnt.C;
-                        if (nv == 4) pointsFace[iv * 5 + 4] = pnt.D;
+                        pointsFace[iv * 5 + 1] = face.A;
+                        pointsFace[iv * 5 + 2] = face.B;
+                        pointsFace[iv * 5 + 3] = face.C;
+                        if (nv == 4) pointsFace[iv * 5 + 4] = face.D;
                     }
                     // Points go first, then normals, then faces, then CalculateNormals. Face
                     // entries are indices into the points array.
-                    _mm.AddPoints(pointsVert);
-                    _mm.SetNormals(pointsVect);
-                    _mm.SetFaces(pointsFace);
+                    pMesh.AddPoints(pointsVert);
+                    pMesh.SetNormals(pointsVect);
+                    pMesh.SetFaces(pointsFace);
                     // Определить нормали
-                    _mm.CalculateNormals(0);
+                    pMesh.CalculateNormals(0);
                 }
                 POINTER = null;
                 pEngine = null;

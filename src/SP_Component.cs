@@ -405,9 +405,9 @@ namespace SapfirComponent
 
     public void GetInputVectors(IGH_DataAccess DA, int in_id)
     {
-      List<Vector3d> sPtList = new List<Vector3d>();
-      DA.GetDataList(in_id, sPtList);
-      m_VectsList.Add(sPtList);
+      List<Vector3d> sVectList = new List<Vector3d>();
+      DA.GetDataList(in_id, sVectList);
+      m_VectsList.Add(sVectList);
     }
 
     public void GetInputDouble(IGH_DataAccess DA, int in_id)
@@ -486,10 +486,10 @@ namespace SapfirComponent
             int cc = vects.Count;
             for (int j = 0; j < cc; j++)
             {
-              Vector3d pt = vects[j];
-              _vects[ind++] = pt.X * scale;
-              _vects[ind++] = pt.Y * scale;
-              _vects[ind++] = pt.Z * scale;
+              Vector3d vect = vects[j];
+              _vects[ind++] = vect.X * scale;
+              _vects[ind++] = vect.Y * scale;
+              _vects[ind++] = vect.Z * scale;
             }
           }
           pNode3D.AddArrayPoints(_vects, TM.T3D_VECTORS);
