@@ -63,7 +63,7 @@ namespace SapfirComponent
         /// </summary>
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            /* 1-й входной параметр компонента Массив Точек Dats Access считан и обработан */
+            /* 1-й входной параметр компонента Массив Точек Data Access считан и обработан */
             base.GetInputPoints(DA, 0);
             base.GetInputCurve(DA, 1, out pSection);
             DA.GetData<double>(2, ref angle);

@@ -58,7 +58,7 @@ namespace SapfirComponent
                     GH_Skin.palette_normal_standard = new GH_PaletteStyle(System.Drawing.Color.FromArgb(150, 187, 255));
                     base.Render(canvas, graphics, channel);
                     /*
-                     * m_innerBounds - гранциы прямоугольника нода в целом
+                     * m_innerBounds - границы прямоугольника нода в целом
                     */
                     /* необходимые атрибуты иконок состояния */
                     int Element_x = (int)m_innerBounds.Left + 4;

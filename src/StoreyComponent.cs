@@ -80,7 +80,7 @@ namespace SapfirComponent
         /// </summary>
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            /* 1-й входной параметр компонента примитив число высотой лиса считан и обработан */
+            /* 1-й входной параметр компонента примитив список отметок уровней считан и обработан */
             List<GH_Number> LEVELS = new List<GH_Number>();
             // The input is read by name, so "Level" must match RegisterInputParams. A missing
             // input leaves LEVELS empty.

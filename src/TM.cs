@@ -1,12 +1,12 @@
 namespace SapfirComponent
 {
     /// <summary>
-    /// Констеты этой библиотеки
+    /// Константы этой библиотеки
     /// </summary>
     internal static class TM
     {
         /// <summary>
-        /// Sapfi panel custom name
+        /// Sapfir panel custom name
         /// </summary>
         public const string NameSapfirPanel = "Sapfir2018";
         /// <summary>
